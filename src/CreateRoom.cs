@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class CreateRoom : MonoBehaviour {
+
+    public GameObject loadingScreen;
+
+    public void ToggleLoadingScreen(bool show) {
+        loadingScreen.SetActive(show);
+    }
+}

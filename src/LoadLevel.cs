@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class LoadLevel : MonoBehaviour {
+
+    public static LoadLevel Instance;
+
+    void Awake() {
+        Instance = this;
+    }
+
+    public void Load(string level) {
+        Application.LoadLevel(level);
+    }
+}
