@@ -22,6 +22,11 @@ public class Lobby : Photon.PunBehaviour {
         
         SetProVersion(true);
 
+        Unibiller.onPurchaseCompleteEvent += onPurchased;
+        Unibiller.onPurchaseCancelled += onCancelled;
+        Unibiller.onPurchaseFailed += onFailed;
+        Unibiller.onTransactionsRestored += onTransactionsRestored;
+
         infoBottomText.text = infoBottomTextMessage;
 
         if (PhotonNetwork.connected) {

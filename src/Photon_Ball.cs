@@ -49,7 +49,7 @@ public class Photon_Ball : Photon.MonoBehaviour {
     [PunRPC]
     public void RequestRigidbodyDataFromMaster() {
         //Send data to player
-        photonView.RPC("ReceiveDataRigidbody", PhotonTargets.All, myRig.position, myRig.velocity, myRig.rotation);
+        photonView.RPC("ReceiveDataRigidbody", PhotonTargets.All, myRig.position, myRig.velocity, myRig.rotation, null);
 
     }
 

@@ -83,7 +83,9 @@ public class Photon_Lobby : Photon.PunBehaviour {
     }
 
     public void CreateProtectedRoom(string roomName, string password, int players) {
-
+        RoomOptions roomOptions = new RoomOptions() { maxPlayers = (byte)players, isOpen = false };
+        roomOptions.customRoomProperties = new ExitGames.Client.Photon.Hashtable() { { "password", password } };
+        PhotonNetwork.CreateRoom(roomName, roomOptions, null);
     }
 
     public void GetServers() {
