@@ -107,7 +107,7 @@ public static class Program {
                 GameObject.all.Select(g => g.GetComponent<LobbyRoom>()).First(r => r && r.serverName.text == words[1]).GetComponent<Button>().onClick.Invoke();
                 break;
             case "room":
-                PhotonNetwork.AddRoom(new RoomInfo { name = words[1], playerCount = int.Parse(words[2]), maxPlayers = int.Parse(words[3]) });
+                PhotonNetwork.AddRoom(new RoomInfo { name = words[1], playerCount = int.Parse(words[2]), maxPlayers = int.Parse(words[3]), open = words.Length < 5 });
                 break;
             case "pref":
                 if (int.TryParse(words[2], out var number)) {

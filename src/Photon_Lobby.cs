@@ -63,10 +63,9 @@ public class Photon_Lobby : Photon.PunBehaviour {
                 }
             }
 
-            if (myRoom.playerCount < myRoom.maxPlayers) {
+            if (myRoom != null && myRoom.playerCount < myRoom.maxPlayers) {
                 createRoom.ToggleLoadingScreen(true);
                 PhotonNetwork.JoinRoom(selectedLobbyRoom.serverName.text);
-                LoadLevel.Instance.Load("MP_Game");
             } else {
                 ErrorPopup.Show("Server is full, please select another one, or create a new one.");
             }

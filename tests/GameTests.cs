@@ -65,6 +65,7 @@ public class GameTests {
         Assert.Contains("PopupText \"Server is full", screens[7]);
         Shows(screens[8], "RoomEntry(Clone) \"Arena\" \"1/4\" open selected", "RoomEntry(Clone) \"Duel\" \"2/2\" open", "room none");
         Shows(screens[9], "RoomLoadingScreen", "level MP_Game", "room Arena 2/4 {}");
+        Shows(Run("room Vault 1 3 closed\nclick Vault\nclick Vault\n")[4], "level ");
     }
 
     [Fact]
