@@ -50,7 +50,7 @@ public class Photon_Missile : Photon.MonoBehaviour
         rendererToDeactivate.enabled = false;
         GetComponent<Collider>().enabled = false;
 
-        if (col.transform.tag == "Ball") {
+        if (col.transform.tag == "Ball" && photonView.isMine) {
 
             Rigidbody colRig = col.GetComponent<Rigidbody>();
 
