@@ -76,7 +76,6 @@ public class Photon_Lobby : Photon.PunBehaviour {
 
     public void CreateUnprotectedRoom(string roomName, int maxPlayers) {
         RoomOptions roomOptions = new RoomOptions() { maxPlayers = (byte)maxPlayers };
-        TypedLobby typedLobby = new TypedLobby();
         PhotonNetwork.CreateRoom(roomName, roomOptions, null);
 
     }
@@ -111,8 +110,6 @@ public class Photon_Lobby : Photon.PunBehaviour {
 
             loadingServersObject.SetActive(true);
 
-            Rect rect = roomObjectParent.rect;
-
             roomObjectParent.sizeDelta = new Vector2(roomObjectParent.sizeDelta.x, rooms.Length * 80);
 
             Vector3 newPosition = roomObjectParent.position;
@@ -128,8 +125,6 @@ public class Photon_Lobby : Photon.PunBehaviour {
 
                 //Instantiate object
 
-                ExitGames.Client.Photon.Hashtable customProperties = r.customProperties;
-                
                 lobbyRooms.Add(Instantiate(roomObjectPrefab, Vector3.zero, Quaternion.identity) as LobbyRoom);
                 LobbyRoom currentRoom = lobbyRooms[lobbyRooms.Count - 1];
 

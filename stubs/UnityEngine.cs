@@ -103,7 +103,6 @@ public class Transform : Component {
 }
 
 public class RectTransform : Transform {
-    public Rect rect;
     public Vector2 sizeDelta, anchorMin, anchorMax;
 }
 
@@ -168,9 +167,6 @@ public struct Quaternion {
     }
 
     public override string ToString() => $"({x}, {y}, {z}, {w})";
-}
-
-public struct Rect {
 }
 
 public class UnityEvent {
