@@ -18,7 +18,7 @@ public class Photon_Ball : Photon.MonoBehaviour {
     private Vector3 velocity = Vector3.zero;
     private Vector3 angularVelocity = Vector3.zero;
     private Quaternion realRotation = Quaternion.identity;
-    private float lastUpdateTime = 8.0f;
+    private float lerpSpeed = 8.0f;
 
     void Update() {
 
@@ -30,8 +30,8 @@ public class Photon_Ball : Photon.MonoBehaviour {
 
         if (photonView.isMine) {
         } else {
-            myRig.position = Vector3.Lerp(myRig.position, realPosition, lastUpdateTime * Time.deltaTime);
-            myRig.rotation = Quaternion.Lerp(myRig.rotation, realRotation, lastUpdateTime * Time.deltaTime);
+            myRig.position = Vector3.Lerp(myRig.position, realPosition, lerpSpeed * Time.deltaTime);
+            myRig.rotation = Quaternion.Lerp(myRig.rotation, realRotation, lerpSpeed * Time.deltaTime);
         }
     }
 

@@ -10,7 +10,7 @@ public class Photon_Missile : Photon.MonoBehaviour
 
     private Vector3 realPosition = Vector3.zero;
     private Quaternion realRotation = Quaternion.identity;
-    private float lastUpdateTime = 10.0f;
+    private float lerpSpeed = 10.0f;
 
     public Renderer rendererToDeactivate;
 
@@ -27,8 +27,8 @@ public class Photon_Missile : Photon.MonoBehaviour
         if (photonView.isMine) {
 
         } else {
-            transform.position = Vector3.Lerp(transform.position, realPosition, lastUpdateTime * Time.deltaTime);
-            transform.rotation = Quaternion.Lerp(transform.rotation, realRotation, lastUpdateTime * Time.deltaTime);
+            transform.position = Vector3.Lerp(transform.position, realPosition, lerpSpeed * Time.deltaTime);
+            transform.rotation = Quaternion.Lerp(transform.rotation, realRotation, lerpSpeed * Time.deltaTime);
         }
     }
     
